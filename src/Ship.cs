@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 
 using Eldedex.RaldaNia.Geometry;
 using Eldedex.RaldaNia.Teams;
-using Eldedex.RaldaNia.Geometry.Partitioning;
 using Eldedex.RaldaNia.Controllers;
 
 namespace Eldedex.RaldaNia

@@ -17,7 +17,7 @@ namespace Eldedex.RaldaNia {
         /// </summary>
         /// <param name="v1">The starting vector.</param>
         /// <param name="v2">The ending vector.</param>
-        public static float SignedAngleBetween(Vector2 v1, Vector2 v2) {
+        public static float SignedAngleBetween(this Vector2 v1, Vector2 v2) {
             v1.Normalize();
             v2.Normalize();
 

@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 
 using Eldedex.RaldaNia.Geometry;
+using Ray = Eldedex.RaldaNia.Geometry.Ray;
 
 namespace Eldedex.RaldaNia.CameraSystem
 {

@@ -42,7 +42,7 @@ namespace Eldedex.RaldaNia.UI
         {
             if (args.Key == Keys.Escape)
             {
-                this.ScreenManager.TransitionToScreen(ScreenIDs.MenuScreen);
+                ScreenManager.TransitionToScreen(ScreenIDs.MenuScreen);
             }
         }
 
