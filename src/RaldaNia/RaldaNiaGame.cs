@@ -36,7 +36,8 @@ namespace RaldaNia
             graphics.PreferredBackBufferWidth = GlobalSettings.WindowWidth;
             graphics.PreferredBackBufferHeight = GlobalSettings.WindowHeight;
             graphics.PreferMultiSampling = true;
-            Window.Title = "GARDAREN Game - Name TBD";
+            // MonoGame asks for 32 samples, which no visual offers; 4 is widely available.
+            graphics.PreparingDeviceSettings += (sender, args) => args.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
         }
 
         /// <summary>
@@ -50,6 +51,9 @@ namespace RaldaNia
             // base.Initialize runs LoadContent, which creates battleController, so the
             // subscriptions below must come after this call.
             base.Initialize();
+
+            // Set once the window exists, so the title is not lost.
+            Window.Title = "GARDAREN Game - Name TBD";
 
 			// These handlers stay on the battle controller for the life of the game, whichever
 			// screen is active.
