@@ -74,7 +74,7 @@ namespace Eldedex.RaldaNia
         }
         
         /// <summary>
-        /// Builds a sample battle with two teams and three ships, all assigned to the first team.
+        /// Builds a sample battle with two teams and three ships; Challenger is on the second team.
         /// </summary>
         public static Battle CreateDefault()
         {
@@ -109,7 +109,7 @@ namespace Eldedex.RaldaNia
             var setA2Ship = new Ship()
                                 {
                                     Name = "Challenger",
-                                    Team = setA1Team,
+                                    Team = setA2Team,
                                     Model = shipModel,                    
                                     HullStrength = 100,
                                     MaxHullStrength = 100,
@@ -120,9 +120,7 @@ namespace Eldedex.RaldaNia
                                     Maneuverability = .1,
                                     Controller = new Controllers.BrainlessController()
                     };
-            // Added directly to the list, so this ship's Battle is not set and no ObjectAdded
-            // event is raised.
-            battle.GameObjects.Add(setA2Ship);
+            battle.AddGameObject(setA2Ship);
 
 
             var setA3Ship = new Ship
@@ -140,8 +138,7 @@ namespace Eldedex.RaldaNia
                                     Maneuverability = .10,
                                     Controller = new Controllers.BrainlessController()
                                 };
-            // Same as above: this ship's Battle is not set and no ObjectAdded event is raised.
-            battle.GameObjects.Add(setA3Ship);
+            battle.AddGameObject(setA3Ship);
             return battle;
         }
 

@@ -42,14 +42,23 @@ namespace Eldedex.RaldaNia
         }
 
         /// <summary>
-        /// Every added object is cast to Ship and treated as friendly; a non-ship object makes the
-        /// cast throw.
+        /// Every added object is cast to Ship; ships of the first team are friendly, all others
+        /// enemies. A non-ship object makes the cast throw.
         /// </summary>
         private void Battle_ObjectAdded ( object sender, GameObjectEventArgs args )
         {
-            ( (Ship)args.GameObject ).LeftClick += FriendlyClicked;
-            ( (Ship)args.GameObject ).MouseEnter += FriendlyMouseEnter;
-            ( (Ship)args.GameObject ).MouseLeave += FriendlyMouseLeave;
+            if ( ( (Ship)args.GameObject ).Team == Battle.Teams[0] )
+            {
+                ( (Ship)args.GameObject ).LeftClick += FriendlyClicked;
+                ( (Ship)args.GameObject ).MouseEnter += FriendlyMouseEnter;
+                ( (Ship)args.GameObject ).MouseLeave += FriendlyMouseLeave;
+            }
+            else
+            {
+                ( (Ship)args.GameObject ).LeftClick += EnemyClicked;
+                ( (Ship)args.GameObject ).MouseEnter += EnemyMouseEnter;
+                ( (Ship)args.GameObject ).MouseLeave += EnemyMouseLeave;
+            }
         }
 
         private void FriendlyMouseEnter ( object sender, EventArgs args )

@@ -116,6 +116,7 @@ namespace RaldaNia
 			battleController = new BattleController(battle, battleScreen);
             ScreenManager.AddScreen(ScreenIDs.MenuScreen, new MenuScreen());
             ScreenManager.AddScreen(ScreenIDs.ShipyardScreen, new ShipyardScreen());
+            ScreenManager.AddScreen(ScreenIDs.TransformationsScreen, new TransformationsScreen());
 
             // The menu screen is the first screen shown.
             ScreenManager.TransitionToScreen(ScreenIDs.MenuScreen);

@@ -9,7 +9,7 @@ using Eldedex.RaldaNia.Input;
 namespace Eldedex.RaldaNia.UI {
     public class MenuScreen : Screen {
         /// <summary>
-        /// The two menu items only switch screens through the ScreenManager; the menu occupies a
+        /// The menu items only switch screens through the ScreenManager; the menu occupies a
         /// fixed 480x200 area at (400, 200).
         /// </summary>
         public MenuScreen() : base() {
@@ -25,6 +25,10 @@ namespace Eldedex.RaldaNia.UI {
             shipyardMenuItem.MouseClick += shipyardMenuItem_MouseClick;
             mainMenu.AddMenuItem(shipyardMenuItem);
 
+            MenuItem transformationsMenuItem = new MenuItem("Transformations Prototype");
+            transformationsMenuItem.MouseClick += transformationsMenuItem_MouseClick;
+            mainMenu.AddMenuItem(transformationsMenuItem);
+
             AddControl(mainMenu);
 
             // The type name is fully qualified because the Cursor property on Screen hides the
@@ -32,9 +36,6 @@ namespace Eldedex.RaldaNia.UI {
             this.Cursor = global::Eldedex.RaldaNia.UI.Cursor.GetDefaultCursor(CursorType.Select);
         }
 
-        /// <summary>
-        /// This handler is never attached to any menu item.
-        /// </summary>
         private void transformationsMenuItem_MouseClick(object sender, EventArgs args) {
             ScreenManager.TransitionToScreen(ScreenIDs.TransformationsScreen);
         }

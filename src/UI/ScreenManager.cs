@@ -48,6 +48,7 @@ namespace Eldedex.RaldaNia.UI
             var previous = ActiveScreen;
             if (ActiveScreen != null)
             {
+                ActiveScreen.Active = false;
                 ActiveScreen.OnDeactivating();
             }
             
@@ -59,6 +60,7 @@ namespace Eldedex.RaldaNia.UI
 
             if (ActiveScreen != null)
             {
+                ActiveScreen.Active = true;
                 ActiveScreen.OnActivating();
             }
         }
