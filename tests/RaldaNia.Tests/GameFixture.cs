@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Concurrent;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using RaldaNia;
+using Xunit;
+
+namespace Eldedex.RaldaNia.Tests
+{
+    /// <summary>
+    /// Starts the real game once, on a thread of its own that owns the graphics device; tests hand
+    /// their work to that thread with Run. Needs a display (xvfb-run).
+    /// </summary>
+    public sealed class GameFixture : IDisposable
+    {
+        private readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+        private readonly Thread thread;
+
+        public RaldaNiaGame Game { get; private set; }
+
+        public GameFixture()
+        {
+            thread = new Thread(() => { foreach (Action action in work.GetConsumingEnumerable()) action(); });
+            thread.Start();
+            Run(() =>
+            {
+                Game = new RaldaNiaGame();
+                Game.RunOneFrame();
+            });
+        }
+
+        public void Run(Action action)
+        {
+            Exception error = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                work.Add(() =>
+                {
+                    try { action(); }
+                    catch (Exception e) { error = e; }
+                    done.Set();
+                });
+                done.Wait();
+            }
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
+        }
+
+        /// <summary>Runs the real game loop for a number of frames; call it inside Run.</summary>
+        public void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+                Game.RunOneFrame();
+        }
+
+        /// <summary>A private field of the game, such as the battle controller it joined.</summary>
+        public T Field<T>(string name)
+        {
+            return (T)typeof(RaldaNiaGame).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+        }
+
+        public void Dispose()
+        {
+            Run(() => Game.Dispose());
+            work.CompleteAdding();
+            thread.Join();
+        }
+    }
+
+    [CollectionDefinition("Game")]
+    public class GameCollection : ICollectionFixture<GameFixture>
+    {
+    }
+}
