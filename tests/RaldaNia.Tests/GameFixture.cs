@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
+using Microsoft.Xna.Framework;
 using RaldaNia;
 using Xunit;
 
@@ -26,6 +27,9 @@ namespace Eldedex.RaldaNia.Tests
             Run(() =>
             {
                 Game = new RaldaNiaGame();
+                Game.RunOneFrame();
+                // The real pointer rests in the window's corner, away from what the tests look at.
+                Microsoft.Xna.Framework.Input.Mouse.SetPosition(1279, 767);
                 Game.RunOneFrame();
             });
         }
@@ -52,6 +56,18 @@ namespace Eldedex.RaldaNia.Tests
         {
             for (int i = 0; i < count; i++)
                 Game.RunOneFrame();
+        }
+
+        /// <summary>
+        /// Draws the game once more, as its loop does, and reads the frame before it is presented
+        /// (after a swap the back buffer holds an older frame). Call it inside Run.
+        /// </summary>
+        public Color[] Snapshot()
+        {
+            typeof(RaldaNiaGame).GetMethod("Draw", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Game, new object[] { new GameTime() });
+            var pixels = new Color[1280 * 768];
+            Game.GraphicsDevice.GetBackBufferData(pixels);
+            return pixels;
         }
 
         /// <summary>A private field of the game, such as the battle controller it joined.</summary>
