@@ -202,13 +202,13 @@ namespace Eldedex.RaldaNia.Tests
                 battle.Update(Update(battle));
                 Assert.Equal(100 - thunder.DamagePerSecond / 60f, challenger.HullStrength, 4);
 
-                Bullet bullet = null;
-                for (int i = 0; i < 300 && bullet == null; i++)
-                {
+                // Bullets fly both ways: each ship's shots go into its battle.
+                Func<Ship, Bullet> shotAt = target => battle.GameObjects.OfType<Bullet>().FirstOrDefault(shot =>
+                    Vector3.Distance(shot.Target, target.Position) < Vector3.Distance(shot.Target, (target == thunder ? challenger : thunder).Position));
+                for (int i = 0; i < 300 && (shotAt(thunder) == null || shotAt(challenger) == null); i++)
                     battle.Update(Update(battle));
-                    bullet = battle.GameObjects.OfType<Bullet>().FirstOrDefault();
-                }
-                Assert.NotNull(bullet);
+                Assert.NotNull(shotAt(thunder));
+                Bullet bullet = shotAt(challenger);
                 float distance = Vector3.Distance(bullet.Position, bullet.Target);
                 bullet.Update(Update(battle));
                 Assert.True(Vector3.Distance(bullet.Position, bullet.Target) < distance);
