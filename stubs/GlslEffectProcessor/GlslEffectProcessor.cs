@@ -186,9 +186,7 @@ namespace Eldedex.RaldaNia.Stubs
             if (usesBuffer)
                 writer.Write((byte)0);
 
-            MatchCollection attributes = isVertex
-                ? Regex.Matches(code, @"^attribute\s+\w+\s+([A-Za-z]+)(\d+)\s*;", RegexOptions.Multiline)
-                : Regex.Matches("", "x");
+            MatchCollection attributes = Regex.Matches(isVertex ? code : "", @"^attribute\s+\w+\s+([A-Za-z]+)(\d+)\s*;", RegexOptions.Multiline);
             writer.Write((byte)attributes.Count);
             foreach (Match attribute in attributes)
             {
