@@ -70,12 +70,6 @@ namespace Eldedex.RaldaNia.Tests
             return pixels;
         }
 
-        /// <summary>A private field of the game, such as the battle controller it joined.</summary>
-        public T Field<T>(string name)
-        {
-            return (T)typeof(RaldaNiaGame).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
-        }
-
         public void Dispose()
         {
             Run(() => Game.Dispose());

@@ -195,7 +195,7 @@ namespace Eldedex.RaldaNia.Tests
                 var screen = (BattleScreen)ScreenManager.GetScreen(ScreenIDs.BattleScreen);
                 screen.SelectedGameObjects.Add(screen.Battle.Teams[0].Ships[0]);
 
-                fixture.Field<BattleController>("battleController").LeftButtonClicked(null, MouseAt(Vector2.Zero));
+                Private<BattleController>(fixture.Game, "battleController").LeftButtonClicked(null, MouseAt(Vector2.Zero));
 
                 Assert.Single(screen.SelectedGameObjects);
                 screen.SelectedGameObjects.Clear();

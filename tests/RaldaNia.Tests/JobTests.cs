@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Eldedex.RaldaNia.Controllers;
 using Eldedex.RaldaNia.Input;
 using Eldedex.RaldaNia.UI;
@@ -29,11 +28,6 @@ namespace Eldedex.RaldaNia.Tests
             Battle battle = Battle.CreateDefault();
             var screen = new BattleScreen(battle);
             return (battle, screen, new BattleController(battle, screen));
-        }
-
-        private static T Private<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
         [Fact]
@@ -117,7 +111,7 @@ namespace Eldedex.RaldaNia.Tests
             {
                 ScreenManager.TransitionToScreen(ScreenIDs.BattleScreen);
                 var screen = (BattleScreen)ScreenManager.ActiveScreen;
-                var controller = fixture.Field<BattleController>("battleController");
+                var controller = Private<BattleController>(fixture.Game, "battleController");
                 Ship thunder = screen.Battle.Teams[0].Ships[0];
                 var picking = new PickingEngine();
                 screen.Cursor = Cursor.GetDefaultCursor(CursorType.Move);

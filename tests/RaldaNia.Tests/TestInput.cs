@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Eldedex.RaldaNia.Input;
 using Eldedex.RaldaNia.UI;
 using Microsoft.Xna.Framework;
@@ -53,6 +54,12 @@ namespace Eldedex.RaldaNia.Tests
             var properties = Update(battle);
             properties.MouseRay = screen.Camera.Unproject(screen.Camera.Project(position));
             picking.Update(properties);
+        }
+
+        /// <summary>A private field, such as the battle controller the game joined.</summary>
+        public static T Private<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
         /// <summary>Runs an action and returns what it wrote to the console.</summary>
