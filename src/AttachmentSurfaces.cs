@@ -35,8 +35,8 @@ namespace Eldedex.RaldaNia
                     int IndiceCount = meshPart
                         .IndexBuffer
                         .IndexCount;
-                    short[] Indices = new short[IndiceCount];
-                    meshPart.IndexBuffer.GetData<short>(Indices);
+                    ushort[] Indices = new ushort[IndiceCount];
+                    meshPart.IndexBuffer.GetData<ushort>(Indices);
                     int nPrim = meshPart.PrimitiveCount;
                     int startidx = meshPart.StartIndex;
                     int numVertexOffset = meshPart.VertexOffset;
@@ -96,7 +96,7 @@ namespace Eldedex.RaldaNia
 
             // Gives the angle in radians between the two vectors. A zero-length vector makes this
             // NaN, and NaN does not count as facing the same way.
-            return Math.Acos(dotProduct / (v1.Length() * v2.Length()));
+            return Math.Acos(MathHelper.Clamp(dotProduct / (v1.Length() * v2.Length()), -1, 1));
         }
 
         private bool FacingSameWay(Eldedex.RaldaNia.Geometry.Triangle t, Eldedex.RaldaNia.Geometry.Ray ray) {

@@ -15,7 +15,7 @@ namespace Eldedex.RaldaNia
 
         /// <summary>
         /// ObjectAdded is raised only through AddGameObject. Adding directly to GameObjects raises
-        /// no event, and the removal loop in Update never raises ObjectRemoved.
+        /// no event; the removal loop in Update raises ObjectRemoved.
         /// </summary>
         public event EventHandler<GameObjectEventArgs> ObjectAdded;
         public event EventHandler<GameObjectEventArgs> ObjectRemoved;
@@ -170,7 +170,9 @@ namespace Eldedex.RaldaNia
             {
                 if (GameObjects[i].IsAlive == false)
                 {
+                    var removedObject = GameObjects[i];
                     GameObjects.RemoveAt(i);
+                    OnObjectRemoved(removedObject);
                     // Steps back so the element that shifted into slot i after the removal is
                     // checked too.
                     i--;

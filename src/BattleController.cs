@@ -187,8 +187,7 @@ namespace Eldedex.RaldaNia
                 var targetSide = this.Battle.Teams[0];
                 var targetIdx  = targetSide.Ships.IndexOf ( (Ship)target );
 
-                // If the camera follows no ship of that team, targetIdx stays -1 and the indexer
-                // below throws.
+                // If the camera follows no ship of that team, Left starts from the last one.
                 if ( targetIdx != -1 ) 
                 {
                     targetIdx--;
@@ -196,6 +195,10 @@ namespace Eldedex.RaldaNia
                     {
                         targetIdx = targetSide.Ships.Count - 1;
                     }
+                }
+                else
+                {
+                    targetIdx = targetSide.Ships.Count - 1;
                 }
 
                 BattleScreen.Camera.TargetObject = this.Battle.Teams[0].Ships[targetIdx];
@@ -215,6 +218,10 @@ namespace Eldedex.RaldaNia
                     {
                         targetIdx = 0;
                     }
+                }
+                else
+                {
+                    targetIdx = 0;
                 }
 
                 BattleScreen.Camera.TargetObject = this.Battle.Teams[0].Ships[targetIdx];

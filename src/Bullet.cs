@@ -31,16 +31,15 @@ namespace Eldedex.RaldaNia
             // components, but the distance check below then marks it dead before moving it.
             direction.Normalize();
             var distance = (Target - Position).Length();
-            // Anything under one unit counts as arrival. With Speed above 2, a bullet starting 1.5
-            // units out lands 0.5 units past Target and then moves back toward it on the next
-            // update, so it can oscillate around Target without ever getting under one unit.
+            // Anything under one unit counts as arrival. A step never passes Target, so a fast
+            // bullet stops on it and is marked dead on the next update.
             if (distance < 1.0)
             {
                 IsAlive = false;
             }
             else
             {
-                Position += direction * Speed;
+                Position += direction * Math.Min(Speed, distance);
             }
         }
 

@@ -118,7 +118,7 @@ namespace Eldedex.RaldaNia
 
             // The three vertices give two strip segments, from v1 to the midpoint to v2.
             vertexData[0] = new VertexPositionColor(v1, fadedColor);
-            vertexData[1] = new VertexPositionColor((v1+v2) / 2, color);
+            vertexData[1] = new VertexPositionColor((v1+v2) / 2, fullAlphaColor);
             vertexData[2] = new VertexPositionColor(v2, fadedColor);
 
             Effect.Parameters["World"].SetValue(Matrix.Identity);

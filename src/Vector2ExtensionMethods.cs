@@ -21,7 +21,7 @@ namespace Eldedex.RaldaNia {
             v1.Normalize();
             v2.Normalize();
 
-            double angle = Math.Acos(Dot(v1, v2));
+            double angle = Math.Acos(MathHelper.Clamp(Dot(v1, v2), -1, 1));
             
             // The Z of the 3D cross product carries the turn direction, because acos alone cannot
             // tell the sign.

@@ -128,12 +128,12 @@ namespace Eldedex.RaldaNia.Geometry
 		}
 
 		/// <summary>
-		/// Both inputs must be unit length; a dot product slightly past 1 from rounding makes Acos
-		/// return NaN.
+		/// Both inputs must be unit length; the dot product is clamped to [-1, 1], so rounding
+		/// cannot make Acos return NaN.
 		/// </summary>
 		private float AngleBetween(Vector3 v1, Vector3 v2)
 		{
-			return (float)Math.Acos(Vector3.Dot(v1, v2));
+			return (float)Math.Acos(MathHelper.Clamp(Vector3.Dot(v1, v2), -1, 1));
 		}
 	}
 }

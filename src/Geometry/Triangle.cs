@@ -40,9 +40,8 @@ namespace Eldedex.RaldaNia.Geometry
         /// </summary>
         public Plane BuildPlane()
         {
-            // The normal here is (V3-V1)x(V2-V1), the opposite of the one the Normal property
-            // returns, so the two face opposite ways.
-            return new Plane(V1, Vector3.Cross(V3 - V1, V2 - V1));
+            // The normal here is (V2-V1)x(V3-V1), unnormalized but facing the way Normal does.
+            return new Plane(V1, Vector3.Cross(V2 - V1, V3 - V1));
         }
 
         public Vector3 Normal

@@ -48,6 +48,10 @@ namespace RaldaNia
         /// </summary>
         protected override void Initialize()
         {
+            // Subscribed before LoadContent moves to the menu screen, so the menu gets its mouse
+            // events from that first change.
+            ScreenManager.ScreenChanged += ScreenManager_ScreenChanged;
+
             // base.Initialize runs LoadContent, which creates battleController, so the
             // subscriptions below must come after this call.
             base.Initialize();
@@ -64,11 +68,6 @@ namespace RaldaNia
 			mouseInputManager.MouseWheelChanged += battleController.MouseWheelChanged;
 
             keyboardInputManager.KeyPressed += battleController.KeyPressed;
-
-            // Subscribed after LoadContent has already moved to the menu screen, so that first
-            // change is not seen here and the menu gets no per-screen mouse events from this
-            // handler.
-            ScreenManager.ScreenChanged += ScreenManager_ScreenChanged;
 
             // This changes the presentation parameters after the device was created, so it may not
             // affect the back buffer.

@@ -49,6 +49,9 @@ namespace Eldedex.RaldaNia.UI {
         /// them before adding children; later changes do not move placed children.
         /// </summary>
         public override void AddControl(Control child) {
+            if (Children.Contains(child)) {
+                return;
+            }
             base.AddControl(child);
             int rowIndex = -1;
             int columnIndex = -1;

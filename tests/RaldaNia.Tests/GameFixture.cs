@@ -20,6 +20,9 @@ namespace Eldedex.RaldaNia.Tests
 
         public RaldaNiaGame Game { get; private set; }
 
+        /// <summary>Who heard mouse moves once the game had started on its first screen.</summary>
+        public Delegate MouseMovedAtStart { get; private set; }
+
         public GameFixture()
         {
             thread = new Thread(() => { foreach (Action action in work.GetConsumingEnumerable()) action(); });
@@ -28,6 +31,7 @@ namespace Eldedex.RaldaNia.Tests
             {
                 Game = new RaldaNiaGame();
                 Game.RunOneFrame();
+                MouseMovedAtStart = TestInput.Private<Delegate>(TestInput.Private<Input.MouseInputManager>(Game, "mouseInputManager"), "MouseMoved");
                 // The real pointer rests in the window's corner, away from what the tests look at.
                 Microsoft.Xna.Framework.Input.Mouse.SetPosition(1279, 767);
                 Game.RunOneFrame();

@@ -53,6 +53,8 @@ namespace Eldedex.RaldaNia.Tests
             Assert.Empty(intersector.GetIntersectionPoints(Down(1.5f, 1.5f), triangle));
             Assert.Null(intersector.GetNearestIntersectionValue(Down(-0.1f, 0.5f), triangle));
             Assert.Null(intersector.GetNearestIntersectionPoint(Down(0.5f, -0.1f), triangle));
+            // The triangle's plane faces the way its Normal does.
+            Assert.Equal(triangle.Normal * 4, triangle.BuildPlane().Normal);
         }
 
         [Fact]
@@ -95,12 +97,24 @@ namespace Eldedex.RaldaNia.Tests
         }
 
         [Fact]
-        public void BasisFacingDownIsAHalfTurnAboutZ()
+        public void BasisFacingDownIsAHalfTurnAboutZAndFacingUpNoTurn()
         {
             Basis basis = BoneTransformation.FromNormal(-Vector3.UnitY).Basis;
 
             Near(-Vector3.UnitY, Vector3.TransformNormal(Vector3.UnitY, basis.MatrixToBasis()));
             Near(-Vector3.UnitX, Vector3.TransformNormal(Vector3.UnitX, basis.MatrixToBasis()));
+
+            // A normal a rounding step past +Y, so its dot product with +Y is just over one.
+            var up = new Basis(Vector3.UnitX, Vector3.UnitY, Vector3.UnitZ) { Normal = new Vector3(0, 1.0000001f, 0) };
+            Near(Vector3.UnitX, Vector3.TransformNormal(Vector3.UnitX, up.MatrixToBasis()));
+            Near(Vector3.UnitX, Vector3.TransformNormal(Vector3.UnitX, up.MatrixFromBasis()));
+        }
+
+        [Fact]
+        public void SignedAngleOfVectorsWhoseDotRoundsPastOneIsZeroOrPi()
+        {
+            Assert.Equal(0, new Vector2(10, 10).SignedAngle(new Vector2(10, 10)));
+            Assert.Equal(MathHelper.Pi, new Vector2(10, 10).SignedAngle(new Vector2(-10, -10)));
         }
 
         [Fact]

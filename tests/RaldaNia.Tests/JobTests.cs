@@ -33,6 +33,7 @@ namespace Eldedex.RaldaNia.Tests
         [Fact]
         public void StartShowsTheMenuInTheTitledWindow()
         {
+            Assert.Contains(fixture.MouseMovedAtStart.GetInvocationList(), handler => handler.Target is MenuScreen);
             fixture.Run(() =>
             {
                 ScreenManager.TransitionToScreen(ScreenIDs.MenuScreen);
@@ -164,6 +165,13 @@ namespace Eldedex.RaldaNia.Tests
                 Assert.Same(ships[0], screen.Camera.TargetObject);
                 controller.KeyPressed(null, Key(Keys.Left));
                 Assert.Same(ships[ships.Count - 1], screen.Camera.TargetObject);
+                // Following no ship of team 0, Left starts from its last ship and Right from its first.
+                screen.Camera.TargetObject = battle.Teams[1].Ships[0];
+                controller.KeyPressed(null, Key(Keys.Left));
+                Assert.Same(ships[ships.Count - 1], screen.Camera.TargetObject);
+                screen.Camera.TargetObject = null;
+                controller.KeyPressed(null, Key(Keys.Right));
+                Assert.Same(ships[0], screen.Camera.TargetObject);
 
                 controller.MouseWheelChanged(null, Wheel(120));
                 Assert.Equal(20 / 1.05f, screen.Camera.Distance, 3);
@@ -206,6 +214,11 @@ namespace Eldedex.RaldaNia.Tests
                 float distance = Vector3.Distance(bullet.Position, bullet.Target);
                 bullet.Update(Update(battle));
                 Assert.True(Vector3.Distance(bullet.Position, bullet.Target) < distance);
+                // A bullet faster than its last stretch stops on its target, then dies.
+                var fast = new Bullet { Target = new Vector3(1.5f, 0, 0), Speed = 3 };
+                fast.Update(Update());
+                fast.Update(Update());
+                Assert.False(fast.IsAlive);
 
                 thunder.DamagePerSecond = 1e6f;
                 battle.Update(Update(battle));

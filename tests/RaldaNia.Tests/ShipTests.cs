@@ -48,6 +48,11 @@ namespace Eldedex.RaldaNia.Tests
             new DestinationNavigationController { Destination = new Vector2(10, 0.1f) }.Update(ship, Frame);
             Assert.Equal(Math.Atan2(0.1, 10), ship.Heading, 4);
 
+            // A goal straight behind, whose directions' dot product rounds past -1, is still turned to.
+            ship.Heading = Math.PI / 4;
+            new DestinationNavigationController { Destination = new Vector2(-10, -10) }.Update(ship, Frame);
+            Assert.Equal(Math.PI / 4 + 0.02, ship.Heading, 6);
+
             ship.GridPosition = new Vector2(0, 9.5f);
             left.Update(ship, Frame);
             Assert.Equal(0, ship.Speed);

@@ -15,7 +15,7 @@ namespace Microsoft.Xna.Framework
 		    me.Normalize();
 		    other.Normalize();
 
-		    double angle = Math.Acos(Vector2.Dot(me, other));
+		    double angle = Math.Acos(MathHelper.Clamp(Vector2.Dot(me, other), -1, 1));
 
 		    if (Vector3.Cross(new Vector3(me, 0), new Vector3(other, 0)).Z < 0)
 		    {
