@@ -80,11 +80,11 @@ namespace Eldedex.RaldaNia
         {
             var battle = new Battle();
 
-            var setA1Team = new Teams.Team("The Good Guys", Color.Blue);
-            var setA2Team = new Teams.Team("The Bad Guys", Color.Red);
+            var goodGuys = new Teams.Team("The Good Guys", Color.Blue);
+            var badGuys = new Teams.Team("The Bad Guys", Color.Red);
 
-            battle.Teams.Add(setA1Team);
-            battle.Teams.Add(setA2Team);
+            battle.Teams.Add(goodGuys);
+            battle.Teams.Add(badGuys);
 
             // Loading assets requires AssetManager.ContentManager to be set before this is called.
             var shipModel = AssetManager.GetAsset<Model>("Models/Frigate");
@@ -92,7 +92,7 @@ namespace Eldedex.RaldaNia
             var ship = new Ship()
                            {
                                Name = "Thunder",
-                               Team = setA1Team,
+                               Team = goodGuys,
                                Model = shipModel,                
                                HullStrength = 100,
                                MaxHullStrength = 100,
@@ -106,10 +106,10 @@ namespace Eldedex.RaldaNia
             battle.AddGameObject(ship);
 
 
-            var setA2Ship = new Ship()
+            var challenger = new Ship()
                                 {
                                     Name = "Challenger",
-                                    Team = setA2Team,
+                                    Team = badGuys,
                                     Model = shipModel,                    
                                     HullStrength = 100,
                                     MaxHullStrength = 100,
@@ -120,13 +120,13 @@ namespace Eldedex.RaldaNia
                                     Maneuverability = .1,
                                     Controller = new Controllers.BrainlessController()
                     };
-            battle.AddGameObject(setA2Ship);
+            battle.AddGameObject(challenger);
 
 
-            var setA3Ship = new Ship
+            var mastiff = new Ship
                                 {
                                     Name = "Mastiff",
-                                    Team = setA1Team,
+                                    Team = goodGuys,
                                     
                                     Model = shipModel,
                                     HullStrength = 100,
@@ -138,7 +138,7 @@ namespace Eldedex.RaldaNia
                                     Maneuverability = .10,
                                     Controller = new Controllers.BrainlessController()
                                 };
-            battle.AddGameObject(setA3Ship);
+            battle.AddGameObject(mastiff);
             return battle;
         }
 

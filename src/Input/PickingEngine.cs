@@ -85,9 +85,9 @@ namespace Eldedex.RaldaNia.Input
             // value of closestDistance does not affect which object is chosen.
             float closestDistance = float.MaxValue;
 
-            foreach (var renderResource in properties.SelectableGameObjects)
+            foreach (var pickable in properties.SelectableGameObjects)
             {
-                var intersection = intersector.GetNearestIntersectionValue(ray, renderResource.SelectionBounds);
+                var intersection = intersector.GetNearestIntersectionValue(ray, pickable.SelectionBounds);
 
                 if (intersection == null)
                 {
@@ -96,13 +96,13 @@ namespace Eldedex.RaldaNia.Input
 
                 if (overObject == null)
                 {
-                    overObject = renderResource;
+                    overObject = pickable;
                     closestDistance = intersection.Value;
                 }
 
                 else if (intersection.Value < closestDistance)
                 {
-                    overObject = renderResource;
+                    overObject = pickable;
                     closestDistance = intersection.Value;
                 }
             }

@@ -101,22 +101,22 @@ namespace Eldedex.RaldaNia.UI
         {
             // With a 32 px wide texture and Left = Right = 8, the middle slice is 16 px wide. If
             // the margins add up to more than the texture size, this goes negative.
-            int funcWidth = Image.Width - Left - Right;
-            int funcHeight = Image.Height - Top - Bottom;
+            int middleWidth = Image.Width - Left - Right;
+            int middleHeight = Image.Height - Top - Bottom;
 
             sourceBounds = new Rectangle[3, 3];
 
             sourceBounds[0, 0] = new Rectangle(0, 0, Left, Top);
-            sourceBounds[0, 1] = new Rectangle(Left, 0, funcWidth, Top);
-            sourceBounds[0, 2] = new Rectangle(Left + funcWidth, 0, Right, Top);
+            sourceBounds[0, 1] = new Rectangle(Left, 0, middleWidth, Top);
+            sourceBounds[0, 2] = new Rectangle(Left + middleWidth, 0, Right, Top);
 
-            sourceBounds[1, 0] = new Rectangle(0, Top, Left, funcHeight);
-            sourceBounds[1, 1] = new Rectangle(Left, Top, funcWidth, funcHeight);
-            sourceBounds[1, 2] = new Rectangle(Left + funcWidth, Top, Right, funcHeight);
+            sourceBounds[1, 0] = new Rectangle(0, Top, Left, middleHeight);
+            sourceBounds[1, 1] = new Rectangle(Left, Top, middleWidth, middleHeight);
+            sourceBounds[1, 2] = new Rectangle(Left + middleWidth, Top, Right, middleHeight);
 
-            sourceBounds[2, 0] = new Rectangle(0, Top + funcHeight, Left, Bottom);
-            sourceBounds[2, 1] = new Rectangle(Left, Top + funcHeight, funcWidth, Bottom);
-            sourceBounds[2, 2] = new Rectangle(Left + funcWidth, Top + funcHeight, Right, Bottom);
+            sourceBounds[2, 0] = new Rectangle(0, Top + middleHeight, Left, Bottom);
+            sourceBounds[2, 1] = new Rectangle(Left, Top + middleHeight, middleWidth, Bottom);
+            sourceBounds[2, 2] = new Rectangle(Left + middleWidth, Top + middleHeight, Right, Bottom);
         }
 
 
@@ -164,21 +164,21 @@ namespace Eldedex.RaldaNia.UI
         {
             // Only the middle stretches. A 100 px wide destination with 8 px margins gives an 84
             // px middle. A destination narrower than Left + Right gives a negative width.
-            int funcWidth = destination.Width - Left - Right;
-            int funcHeight = destination.Height - Top - Bottom;
+            int middleWidth = destination.Width - Left - Right;
+            int middleHeight = destination.Height - Top - Bottom;
             // All nine draws go into the caller's SpriteBatch, which must already be between Begin
             // and End.
             properties.SpriteBatch.Draw(Image, new Rectangle(destination.Left, destination.Top, Left, Top), sourceBounds[0, 0], Tint);
-            properties.SpriteBatch.Draw(Image, new Rectangle(destination.Left + Left, destination.Top, funcWidth, Top), sourceBounds[0, 1], Tint);
-            properties.SpriteBatch.Draw(Image, new Rectangle(destination.Left + Left + funcWidth, destination.Top, Right, Top), sourceBounds[0, 2], Tint);
+            properties.SpriteBatch.Draw(Image, new Rectangle(destination.Left + Left, destination.Top, middleWidth, Top), sourceBounds[0, 1], Tint);
+            properties.SpriteBatch.Draw(Image, new Rectangle(destination.Left + Left + middleWidth, destination.Top, Right, Top), sourceBounds[0, 2], Tint);
 
-            properties.SpriteBatch.Draw(Image, new Rectangle(destination.Left, destination.Top + Top, Left, funcHeight), sourceBounds[1, 0], Tint);
-            properties.SpriteBatch.Draw(Image, new Rectangle(destination.Left + Left, destination.Top + Top, funcWidth, funcHeight), sourceBounds[1, 1], Tint);
-            properties.SpriteBatch.Draw(Image, new Rectangle(destination.Left + Left + funcWidth, destination.Top + Top, Right, funcHeight), sourceBounds[1, 2], Tint);
+            properties.SpriteBatch.Draw(Image, new Rectangle(destination.Left, destination.Top + Top, Left, middleHeight), sourceBounds[1, 0], Tint);
+            properties.SpriteBatch.Draw(Image, new Rectangle(destination.Left + Left, destination.Top + Top, middleWidth, middleHeight), sourceBounds[1, 1], Tint);
+            properties.SpriteBatch.Draw(Image, new Rectangle(destination.Left + Left + middleWidth, destination.Top + Top, Right, middleHeight), sourceBounds[1, 2], Tint);
 
-            properties.SpriteBatch.Draw(Image, new Rectangle(destination.Left, destination.Top + Top + funcHeight, Left, Bottom), sourceBounds[2, 0], Tint);
-            properties.SpriteBatch.Draw(Image, new Rectangle(destination.Left + Left, destination.Top + Top + funcHeight, funcWidth, Bottom), sourceBounds[2, 1], Tint);
-            properties.SpriteBatch.Draw(Image, new Rectangle(destination.Left + Left + funcWidth, destination.Top + Top + funcHeight, Right, Bottom), sourceBounds[2, 2], Tint);
+            properties.SpriteBatch.Draw(Image, new Rectangle(destination.Left, destination.Top + Top + middleHeight, Left, Bottom), sourceBounds[2, 0], Tint);
+            properties.SpriteBatch.Draw(Image, new Rectangle(destination.Left + Left, destination.Top + Top + middleHeight, middleWidth, Bottom), sourceBounds[2, 1], Tint);
+            properties.SpriteBatch.Draw(Image, new Rectangle(destination.Left + Left + middleWidth, destination.Top + Top + middleHeight, Right, Bottom), sourceBounds[2, 2], Tint);
         }
 
         /// <summary>

@@ -56,18 +56,17 @@ namespace Eldedex.RaldaNia.UI
             this.MouseWheelChanged += TransformationsScreen_MouseWheelChanged;
             this.MouseDragged += TransformationsScreen_MouseDragged;
 
-            // Rings of parts are placed by latitude (numDivisions) and longitude (numDivisions2):
-            // 4 x 8 gives 32 lollipops.
-            int numDivisions = 4;
-            int numDivisions2 = 8;
-            for (int lati = 0; lati < numDivisions; lati++)
+            // Rings of parts are placed by latitude and longitude: 4 x 8 gives 32 lollipops.
+            int latitudeDivisions = 4;
+            int longitudeDivisions = 8;
+            for (int lati = 0; lati < latitudeDivisions; lati++)
             {
-                for (int longi = 0; longi < numDivisions2; longi++)
+                for (int longi = 0; longi < longitudeDivisions; longi++)
                 {
-                    float longitude = longi * 2 * MathHelper.Pi / numDivisions2;
+                    float longitude = longi * 2 * MathHelper.Pi / longitudeDivisions;
                     // Latitude runs (lati+1)*pi/5, giving pi/5 to 4pi/5, so no part sits at a
                     // pole, where z would be exactly +1 or -1.
-                    float latitude = (lati + 1) * MathHelper.Pi / (numDivisions + 1);
+                    float latitude = (lati + 1) * MathHelper.Pi / (latitudeDivisions + 1);
 
                     float radius = 1.0f;
 
@@ -79,87 +78,87 @@ namespace Eldedex.RaldaNia.UI
 
                     var vector = new Vector3((float)x, (float)y, (float)z);
 
-                    SampleShipPart a = new SampleShipPart(
+                    SampleShipPart lollipop = new SampleShipPart(
                         BoneTransformation.FromNormalAndPosition(vector, vector * radius),
                         AssetManager.GetAsset<Model>("Models/Lollipop"),
                         null);
-                    a.Name = "Lollipop at (" + lati + "," + longi + ")";
+                    lollipop.Name = "Lollipop at (" + lati + "," + longi + ")";
                     // The part tree (Children/Parent) and the transform chain (Transform.Parent)
                     // are kept separately and must both be linked, or picking and drawing
                     // disagree.
-                    ship.Root.Children.Add(a);
-                    a.Parent = ship.Root;
-                    a.Transform.Parent = ship.Root.Transform;
+                    ship.Root.Children.Add(lollipop);
+                    lollipop.Parent = ship.Root;
+                    lollipop.Transform.Parent = ship.Root.Transform;
 
-                    SampleShipPart b = new SampleShipPart(
+                    SampleShipPart topGun = new SampleShipPart(
                         BoneTransformation.FromNormalAndPosition(new Vector3(0, 1, 0), new Vector3(0, 2.5f, 0)),
                         AssetManager.GetAsset<Model>("Models/BuildingBlocks/SmallGun"),
                         null);
-                    b.Name = "Top";
-                    a.Children.Add(b);
-                    b.Parent = a;
-                    b.Transform.Parent = a.Transform;
+                    topGun.Name = "Top";
+                    lollipop.Children.Add(topGun);
+                    topGun.Parent = lollipop;
+                    topGun.Transform.Parent = lollipop.Transform;
 
-                    SampleShipPart c = new SampleShipPart(
+                    SampleShipPart leftGun = new SampleShipPart(
                         BoneTransformation.FromNormalAndPosition(new Vector3(-1, 0, 0), new Vector3(-0.5f, 2.0f, 0)),
                         AssetManager.GetAsset<Model>("Models/BuildingBlocks/SmallGun"),
                         null);
-                    c.Name = "Left";
-                    a.Children.Add(c);
-                    c.Parent = a;
-                    c.Transform.Parent = a.Transform;
+                    leftGun.Name = "Left";
+                    lollipop.Children.Add(leftGun);
+                    leftGun.Parent = lollipop;
+                    leftGun.Transform.Parent = lollipop.Transform;
 
                     // Diagonal normal for the top-left gun; its position (-0.353553, 2.353553) is
                     // 0.5 along this normal from (0, 2), since 0.5/sqrt(2) is about 0.353553.
-                    var t = new Vector3(-1, 1, 0);
-                    t.Normalize();
+                    var diagonalNormal = new Vector3(-1, 1, 0);
+                    diagonalNormal.Normalize();
 
-                    SampleShipPart d = new SampleShipPart(
-                        BoneTransformation.FromNormalAndPosition(t, new Vector3(-0.353553f, 2.353553f, 0)),
+                    SampleShipPart topLeftGun = new SampleShipPart(
+                        BoneTransformation.FromNormalAndPosition(diagonalNormal, new Vector3(-0.353553f, 2.353553f, 0)),
                         AssetManager.GetAsset<Model>("Models/BuildingBlocks/SmallGun"),
                         null);
-                    d.Name = "TopLeft";
-                    a.Children.Add(d);
-                    d.Parent = a;
-                    d.Transform.Parent = a.Transform;
+                    topLeftGun.Name = "TopLeft";
+                    lollipop.Children.Add(topLeftGun);
+                    topLeftGun.Parent = lollipop;
+                    topLeftGun.Transform.Parent = lollipop.Transform;
 
-                    SampleShipPart e = new SampleShipPart(
+                    SampleShipPart rightGun = new SampleShipPart(
                         BoneTransformation.FromNormalAndPosition(new Vector3(1, 0, 0), new Vector3(0.5f, 2.0f, 0)),
                         AssetManager.GetAsset<Model>("Models/BuildingBlocks/SmallGun"),
                         null);
-                    e.Name = "Right";
-                    a.Children.Add(e);
-                    e.Parent = a;
-                    e.Transform.Parent = a.Transform;
+                    rightGun.Name = "Right";
+                    lollipop.Children.Add(rightGun);
+                    rightGun.Parent = lollipop;
+                    rightGun.Transform.Parent = lollipop.Transform;
 
-                    t = new Vector3(1, 1, 0);
-                    t.Normalize();
-                    SampleShipPart f = new SampleShipPart(
-                        BoneTransformation.FromNormalAndPosition(t, new Vector3(0.353553f, 2.353553f, 0)),
+                    diagonalNormal = new Vector3(1, 1, 0);
+                    diagonalNormal.Normalize();
+                    SampleShipPart topRightGun = new SampleShipPart(
+                        BoneTransformation.FromNormalAndPosition(diagonalNormal, new Vector3(0.353553f, 2.353553f, 0)),
                         AssetManager.GetAsset<Model>("Models/BuildingBlocks/SmallGun"),
                         null);
-                    f.Name = "TopRight";
-                    a.Children.Add(f);
-                    f.Parent = a;
-                    f.Transform.Parent = a.Transform;
+                    topRightGun.Name = "TopRight";
+                    lollipop.Children.Add(topRightGun);
+                    topRightGun.Parent = lollipop;
+                    topRightGun.Transform.Parent = lollipop.Transform;
 
-                    SampleShipPart g = new SampleShipPart(
+                    SampleShipPart frontGun = new SampleShipPart(
                         BoneTransformation.FromNormalAndPosition(new Vector3(0, 0, 1), new Vector3(0, 2.0f, 0.5f)),
                         AssetManager.GetAsset<Model>("Models/BuildingBlocks/SmallGun"),
                         null);
-                    g.Name = "Front";
-                    a.Children.Add(g);
-                    g.Parent = a;
-                    g.Transform.Parent = a.Transform;
+                    frontGun.Name = "Front";
+                    lollipop.Children.Add(frontGun);
+                    frontGun.Parent = lollipop;
+                    frontGun.Transform.Parent = lollipop.Transform;
 
-                    SampleShipPart h = new SampleShipPart(
+                    SampleShipPart backGun = new SampleShipPart(
                         BoneTransformation.FromNormalAndPosition(new Vector3(0, 0, -1), new Vector3(0, 2.0f, -0.5f)),
                         AssetManager.GetAsset<Model>("Models/BuildingBlocks/SmallGun"),
                         null);
-                    h.Name = "Back";
-                    a.Children.Add(h);
-                    h.Parent = a;
-                    h.Transform.Parent = a.Transform;
+                    backGun.Name = "Back";
+                    lollipop.Children.Add(backGun);
+                    backGun.Parent = lollipop;
+                    backGun.Transform.Parent = lollipop.Transform;
                 }
             }
         }

@@ -33,16 +33,16 @@ namespace Eldedex.RaldaNia.Geometry.Intersections
             Vector3 e2 = triangle.V3 - triangle.V1;
             Vector3 p = hitPoint - triangle.V1;
 
-            float d11 = Vector3.Dot(e1, e2);
-            float d21 = Vector3.Dot(p, e2);
-            float d22 = Vector3.Dot(e2, e2);
-            float d31 = Vector3.Dot(p, e1);
-            float d44 = Vector3.Dot(e1, e1);
+            float e1DotE2 = Vector3.Dot(e1, e2);
+            float pDotE2 = Vector3.Dot(p, e2);
+            float e2DotE2 = Vector3.Dot(e2, e2);
+            float pDotE1 = Vector3.Dot(p, e1);
+            float e1DotE1 = Vector3.Dot(e1, e1);
 
             // These are barycentric weights of V2 and V3 solved from dot products. A degenerate
             // triangle makes the denominator zero.
-            float b = (d11 * d21 - d22 * d31) / (d11 * d11 - d44 * d22);
-            float g = (d11 * d31 - d44 * d21) / (d11 * d11 - d44 * d22);
+            float b = (e1DotE2 * pDotE2 - e2DotE2 * pDotE1) / (e1DotE2 * e1DotE2 - e1DotE1 * e2DotE2);
+            float g = (e1DotE2 * pDotE1 - e1DotE1 * pDotE2) / (e1DotE2 * e1DotE2 - e1DotE1 * e2DotE2);
 
             // Points on an edge or a corner count as inside.
             if (b < 0f || b > 1f || g < 0f || g > 1f || b + g > 1.0f)
