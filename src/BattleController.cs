@@ -130,7 +130,7 @@ namespace Eldedex.RaldaNia
             if ( BattleScreen.SelectedGameObjects.Count > 0 )
             {
                 // Projects the screen point into the world as a ray for the movement order.
-                Geometry.Ray clickRay = BattleScreen.Camera.Unproject ( new Vector2 ( args.CurrentState.X, (float)args.CurrentState.Y ) );
+                Geometry.Ray clickRay = BattleScreen.Camera.Unproject ( new Vector2 ( args.CurrentState.X, args.CurrentState.Y ) );
                 PerformMovementClick ( clickRay );
             }
         }

@@ -78,9 +78,9 @@ namespace Eldedex.RaldaNia.CameraSystem
         {
             get
             {
-                float xTemp = (float)(distance * Math.Cos((double)phi) * Math.Sin((double)theta));
-                float yTemp = (float)(distance * Math.Sin((double)phi));
-                float zTemp = (float)(distance * Math.Cos((double)phi) * Math.Cos((double)theta));
+                float xTemp = (float)(distance * Math.Cos(phi) * Math.Sin(theta));
+                float yTemp = (float)(distance * Math.Sin(phi));
+                float zTemp = (float)(distance * Math.Cos(phi) * Math.Cos(theta));
 
                 return new Vector3(xTemp, yTemp, zTemp);
             }
@@ -108,8 +108,8 @@ namespace Eldedex.RaldaNia.CameraSystem
             // first view matrix.
             this.Target = new Vector3(0, 0, 0);
             this.ScreenProperties = new ScreenProperties();
-            this.ScreenProperties.ScreenWidth = 1280;
-            this.ScreenProperties.ScreenHeight = 768;
+            this.ScreenProperties.ScreenWidth = GlobalSettings.WindowWidth;
+            this.ScreenProperties.ScreenHeight = GlobalSettings.WindowHeight;
             this.ScreenProperties.Viewport = new Viewport(0, 0, (int)this.ScreenProperties.ScreenWidth, (int)this.ScreenProperties.ScreenHeight);
 
             // The aspect ratio is divided as written; 1280 by 768 gives about 1.67.

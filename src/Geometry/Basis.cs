@@ -36,7 +36,7 @@ namespace Eldedex.RaldaNia.Geometry
 			// with Tangent.
 			Matrix M_theta = Matrix.Identity;
 			var hTheta = AngleBetween(Vector3.UnitY, this.Normal);
-            Vector3 vector2;
+            Vector3 axis;
             // An angle of 0 needs no first rotation, and the cross product there would be zero and
             // could not be normalized.
             if (hTheta != 0)
@@ -45,9 +45,9 @@ namespace Eldedex.RaldaNia.Geometry
                 // and the twist step is skipped.
                 if (Math.Abs(hTheta - (Math.PI)) > 0.001)
                 {
-                    vector2 = Vector3.Cross(Vector3.UnitY, this.Normal);
-                    vector2.Normalize();
-                    M_theta = Matrix.CreateFromAxisAngle(vector2, hTheta);
+                    axis = Vector3.Cross(Vector3.UnitY, this.Normal);
+                    axis.Normalize();
+                    M_theta = Matrix.CreateFromAxisAngle(axis, hTheta);
                 }
                 else
                 {
@@ -60,7 +60,7 @@ namespace Eldedex.RaldaNia.Geometry
 
 			if (other != this.Tangent)
 			{
-                /* movement [-pi, pi].  only time it should have gone beyond pi is instis
+                /* movement [-pi, pi].  only time it should have gone beyond pi is when
                  * the transformed tangent and actual tangent are parallel but one or both
                  * are pointed in the opposite direction.
                  */
@@ -89,14 +89,14 @@ namespace Eldedex.RaldaNia.Geometry
 			// Inverse of MatrixToBasis: rotates Normal onto +Y, then twists about +Y so Tangent
 			// ends up on +Z.
 			var hTheta = AngleBetween(this.Normal, Vector3.UnitY);
-            Vector3 vector2;
+            Vector3 axis;
             if (hTheta != 0)
             {
                 if (Math.Abs(hTheta - (Math.PI)) > 0.001)
                 {
-                    vector2 = Vector3.Cross(this.Normal, Vector3.UnitY);
-                    vector2.Normalize();
-                    M_theta = Matrix.CreateFromAxisAngle(vector2, hTheta);
+                    axis = Vector3.Cross(this.Normal, Vector3.UnitY);
+                    axis.Normalize();
+                    M_theta = Matrix.CreateFromAxisAngle(axis, hTheta);
                 }
                 else
                 {
@@ -109,7 +109,7 @@ namespace Eldedex.RaldaNia.Geometry
 
 			if(other != Vector3.UnitZ)
 			{
-                /* movement [-pi, pi].  only time it should have gone beyond pi is instis
+                /* movement [-pi, pi].  only time it should have gone beyond pi is when
                  * the transformed tangent and actual tangent are parallel but one or both
                  * are pointed in the opposite direction.
                  */
@@ -124,7 +124,7 @@ namespace Eldedex.RaldaNia.Geometry
 				M_theta *= Matrix.CreateFromAxisAngle(Vector3.UnitY, hTheta);
 			}
 
-			return M_theta;;
+			return M_theta;
 		}
 
 		/// <summary>

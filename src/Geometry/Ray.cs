@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework;
 namespace Eldedex.RaldaNia.Geometry
 {
     /// <summary>
-    /// Provides an infinite ray originating at Origin and travelling in direcion Direction.
+    /// Provides an infinite ray originating at Origin and travelling in direction Direction.
     /// </summary>
     public class Ray : GeometricObject3D
     {

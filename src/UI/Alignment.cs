@@ -29,7 +29,7 @@ namespace Eldedex.RaldaNia.UI
             else if (horizontal == HorizontalAlignment.Center)
             {
                 // For example, width 100 with size 30 gives Left + 35.
-                x = bounds.Left + (((float)bounds.Width - size.X) / 2);
+                x = bounds.Left + ((bounds.Width - size.X) / 2);
             }
 
             if (vertical == VerticalAlignment.Top)
@@ -42,7 +42,7 @@ namespace Eldedex.RaldaNia.UI
             }
             else if (vertical == VerticalAlignment.Center)
             {
-                y = bounds.Top + (((float)bounds.Height - size.Y) / 2);
+                y = bounds.Top + ((bounds.Height - size.Y) / 2);
             }
 
             // Snap to pixel, lest everything get fuzzy

@@ -62,9 +62,9 @@ namespace Eldedex.RaldaNia.UI {
             // The projection must match the narrower viewport set in Draw, or picking and
             // rendering disagree.
             Camera.ScreenProperties = new ScreenProperties() {
-                ScreenWidth = 1280 - sidebarWidth,
-                ScreenHeight = 768,
-                Viewport = new Viewport(sidebarWidth, 0, 1280 - sidebarWidth, 768)
+                ScreenWidth = GlobalSettings.WindowWidth - sidebarWidth,
+                ScreenHeight = GlobalSettings.WindowHeight,
+                Viewport = new Viewport(sidebarWidth, 0, GlobalSettings.WindowWidth - sidebarWidth, GlobalSettings.WindowHeight)
             };
 
             Camera.UpdateProjectionMatrix();
@@ -163,7 +163,7 @@ namespace Eldedex.RaldaNia.UI {
         }
 
         /// <summary>
-        /// Registers the pressing of the Esocape (ESC) key within this Screen.
+        /// Registers the pressing of the Escape (ESC) key within this Screen.
         /// </summary>
         private void ShipyardScreen_KeyPress(object sender, KeyboardEventArgs args) {
             if (args.Key == Keys.Escape) {
@@ -235,7 +235,7 @@ namespace Eldedex.RaldaNia.UI {
             drawProperties.Camera = Camera;
             
             Viewport save = drawProperties.GraphicsDevice.Viewport;
-            drawProperties.GraphicsDevice.Viewport = new Viewport(sidebarWidth, 0, 1280 - sidebarWidth, 768);
+            drawProperties.GraphicsDevice.Viewport = new Viewport(sidebarWidth, 0, GlobalSettings.WindowWidth - sidebarWidth, GlobalSettings.WindowHeight);
 
             LineRenderer.DrawCircle(Camera, new Circle(10), Color.White);
 

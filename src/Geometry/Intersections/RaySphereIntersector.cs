@@ -48,7 +48,7 @@ namespace Eldedex.RaldaNia.Geometry.Intersections
         {
             List<float> intersectionValues = GetIntersectionValues(ray, sphere);
 
-            return intersectionValues.Cast<float>().Select(value => ray.PointAt(value)).ToList();
+            return intersectionValues.Select(value => ray.PointAt(value)).ToList();
 
         }
 
